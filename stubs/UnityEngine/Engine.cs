@@ -13,7 +13,7 @@ namespace UnityEngine
         /// <summary>Creates the objects of the scene of the given name.</summary>
         public static Action<string> sceneBuilder;
         public static readonly List<GameObject> objects = new();
-        public static int frameCount;
+        internal static int frameCount;
         // Each held key with the frame on which it went down.
         internal static readonly Dictionary<KeyCode, int> heldKeys = new();
         static HashSet<(Collider, Collider)> contacts = new();
@@ -87,10 +87,11 @@ namespace UnityEngine
         {
             bool trigger = pair.a.isTrigger || pair.b.isTrigger;
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
-            foreach (var script in Scripts(new[] { pair.a.gameObject }))
-                Send(script, message, trigger ? pair.b : new Collision { collider = pair.b });
-            foreach (var script in Scripts(new[] { pair.b.gameObject }))
-                Send(script, message, trigger ? pair.a : new Collision { collider = pair.a });
+            foreach (var (self, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
+            {
+                foreach (var script in Scripts(new[] { self.gameObject }))
+                    Send(script, message, trigger ? other : new Collision { collider = other });
+            }
         }
 
         static List<MonoBehaviour> Scripts(IEnumerable<GameObject> owners) =>
