@@ -37,8 +37,8 @@ public class Box : MonoBehaviour
     {
         if (collision.collider.GetComponent<Box>())
         {
-            // Only a colliding box higher than this one is recorded in objectBelow.
-            if (collision.collider.transform.position.y > transform.position.y)
+            // Only a colliding box lower than this one is recorded in objectBelow.
+            if (collision.collider.transform.position.y < transform.position.y)
             {
                 objectBelowPos = collision.collider.transform.position;
                 originalPos = transform.position;

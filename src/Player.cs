@@ -29,7 +29,6 @@ public class Player : MonoBehaviour
 		instance = this;
 		inGoal = false;
 		speed = 8f;
-		// The velocity scaling below assumes this 60 fps target.
 		Application.targetFrameRate = 60;
 		playerState = PlayerState.STATIONARY;
 		this.destination = this.transform.position;
@@ -91,6 +90,7 @@ public class Player : MonoBehaviour
 					this.destination.z = Mathf.Round(this.transform.position.z - 1);
 				}
 				this.playerState = PlayerState.MOVING;
+				this.timeOfMove = Time.time;
 				// Any move out of stealth restores the Player tag at once.
 				this.gameObject.tag = "Player";
 			}
@@ -158,11 +158,9 @@ public class Player : MonoBehaviour
 			}
 			else
 			{
-				//normalize for different framerates
-				float normalizedFrameTime = Time.deltaTime / (1f / Application.targetFrameRate);
 				Vector3 velocity = GetComponent<Rigidbody>().velocity;
-				velocity.x = direction.normalized.x * this.speed * normalizedFrameTime;
-				velocity.z = direction.normalized.z * this.speed * normalizedFrameTime;
+				velocity.x = direction.normalized.x * this.speed;
+				velocity.z = direction.normalized.z * this.speed;
 				GetComponent<Rigidbody>().velocity = velocity;
 			}
 		}

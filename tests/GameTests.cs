@@ -65,6 +65,8 @@ public class GameTests
         Assert.Same(Player.shadowmeldMaterial, Named("Player").GetComponent<MeshRenderer>().material);
         Type("UpArrow");
         Assert.Equal("Player", Named("Player").tag);
+        Type("wait 0.3");
+        Assert.Equal("(0.0, 0.0, 1.0)", At("Player"));
     }
 
     [Fact]
@@ -173,7 +175,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ABoxSnapsToTheGridAndTracksTheBoxAboveAndItsPusher()
+    public void ABoxSnapsToTheGridAndTracksTheBoxBelowAndItsPusher()
     {
         Play("1", "UpArrow", "wait 0.3", "RightArrow", "wait 0.3");
         Assert.Equal("(2.0, 0.0, 1.0)", At("Box"));
@@ -184,7 +186,7 @@ public class GameTests
         top.AddComponent<Box>();
         Type("wait 0.1");
         var box = Named("Box").GetComponent<Box>();
-        Assert.Same(top, Field(box, "objectBelow"));
+        Assert.Same(Named("Box"), Field(top.GetComponent<Box>(), "objectBelow"));
         Assert.Same(Named("Player"), Field(box, "pusher"));
         Type("LeftArrow", "wait 0.3");
         Assert.Null(Field(box, "pusher"));
