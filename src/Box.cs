@@ -17,8 +17,7 @@ public class Box : MonoBehaviour
         // its column.
         if (GetComponent<Rigidbody>().velocity.y != 0)
         {
-            float temp = GetComponent<Rigidbody>().velocity.y;
-            GetComponent<Rigidbody>().velocity = new Vector3(0, temp, 0);
+            GetComponent<Rigidbody>().velocity = new Vector3(0, GetComponent<Rigidbody>().velocity.y, 0);
         }
         // Only an exactly resting box is snapped, so a box still being pushed is never rounded
         // mid-move.
