@@ -142,11 +142,11 @@ public class Player : MonoBehaviour
 			if (direction.magnitude < this.speed * Time.deltaTime)
 			{
 				// Move to the grid
-				Vector3 temp = this.transform.position;
-				temp.x = Mathf.Round(this.destination.x);
-				temp.y = Mathf.Round(this.transform.position.y);
-				temp.z = Mathf.Round(this.destination.z);
-				this.transform.position = temp;
+				Vector3 gridPosition = this.transform.position;
+				gridPosition.x = Mathf.Round(this.destination.x);
+				gridPosition.y = Mathf.Round(this.transform.position.y);
+				gridPosition.z = Mathf.Round(this.destination.z);
+				this.transform.position = gridPosition;
 
 				Vector3 velocity = GetComponent<Rigidbody>().velocity;
 				velocity.x = 0;
